@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Jalronor.Sdk.Composition.Modules;
+using Jalronor.Sdk.Localization.DependencyInjection;
 
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
