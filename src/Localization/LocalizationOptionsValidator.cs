@@ -41,14 +41,11 @@ public sealed class LocalizationOptionsValidator : IValidateOptions<Localization
                          "which is no culture the .NET knows.");
         }
 
-        const string requirement =
-            $"The {nameof(LocalizationOptions.SupportedCultures)} field " +
-            $"('{SupportedCulturesKey}') is required to name at least one culture the " +
-            $"application answers in.";
-
         if (options.SupportedCultures.Count == 0)
         {
-            failures.Add(requirement);
+            failures.Add($"The {nameof(LocalizationOptions.SupportedCultures)} field " +
+                         $"('{SupportedCulturesKey}') is required to name at least one culture the " +
+                         "application answers in.");
         }
         else if (!string.IsNullOrWhiteSpace(options.DefaultCulture)
                  && !options.SupportedCultures.Contains(
