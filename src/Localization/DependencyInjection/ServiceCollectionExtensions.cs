@@ -79,8 +79,8 @@ public static class ServiceCollectionExtensions
             ?? throw new InvalidOperationException(
                 "The stored culture was composed with AddJalronorStoredCulture, but no " +
                 $"{nameof(ICultureStore)} is registered. Register the {nameof(ICultureStore)} of " +
-                $"the client, which knows where the culture its reader chose is written down, " +
-                $"beside it.")));
+                "the client, which knows where the culture its reader chose is written down, " +
+                "beside it.")));
 
         services.Replace(
             ServiceDescriptor.Singleton<ICultureSelection>(

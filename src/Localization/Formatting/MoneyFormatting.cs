@@ -91,7 +91,7 @@ public static class MoneyFormatting
             || !currencyCode.All(char.IsAsciiLetter))
         {
             throw new ArgumentException(
-                $"A currency code is three ASCII letters, as in ISO 4217, and " +
+                "A currency code is three ASCII letters, as in ISO 4217, and " +
                 $"'{currencyCode}' is not.",
                 nameof(currencyCode));
         }
